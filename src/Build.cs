@@ -28,6 +28,11 @@ public class Build : MonoBehaviour
     public virtual void load()
     {
         PlayerPrefs.SetInt("TL", 0);
+        // A first run has no file yet, so there is nothing to load.
+        if (!File.Exists(Application.persistentDataPath + "/" + fileName))
+        {
+            return;
+        }
         // Each line is pushed into vectors and spawns one block. Lines must hold four
         // comma-separated integers, or int.Parse throws.
         sr = new StreamReader(Application.persistentDataPath + "/" + fileName, true);

@@ -41,9 +41,12 @@ public class Tests
     [Fact]
     public void PlayLoadsTheGameScene()
     {
+        StringWriter error = new StringWriter();
+        System.Console.SetError(error);
         Play("play");
         Assert.NotNull(GameObject.Find("Ground"));
         Assert.NotNull(vectors);
+        Assert.Empty(error.ToString());
     }
 
     [Fact]
