@@ -42,8 +42,10 @@ public class Tests
     public void PlayLoadsTheGameScene()
     {
         StringWriter error = new StringWriter();
+        TextWriter stderr = System.Console.Error;
         System.Console.SetError(error);
         Play("play");
+        System.Console.SetError(stderr);
         Assert.NotNull(GameObject.Find("Ground"));
         Assert.NotNull(vectors);
         Assert.Empty(error.ToString());
