@@ -113,20 +113,20 @@ public class Build : MonoBehaviour
                 // Different cells with an equal sum, such as (3, 0, 0) and (0, 0, 3), also pass.
                 if ((Mathf.RoundToInt(hit.point.x) * Mathf.RoundToInt(hit.point.x) + Mathf.RoundToInt(hit.point.y) * Mathf.RoundToInt(hit.point.y) + Mathf.RoundToInt(hit.point.z) * Mathf.RoundToInt(hit.point.z)) == temppos)
                 {
-                    float newblockpos;
                     float newblockposy;
+                    float newblockposx;
                     float newblockposz;
                     // Nudging along the normal by 0.01 before rounding picks the cell on the hit
                     // side. For example, a top face at y 0.5 with normal y 1 rounds 0.51 to 1.
-                    newblockpos = Mathf.Round(hit.point.y + hit.normal.y * 0.01f);
-                    newblockposy = Mathf.Round(hit.point.x + hit.normal.x * 0.01f);
+                    newblockposy = Mathf.Round(hit.point.y + hit.normal.y * 0.01f);
+                    newblockposx = Mathf.Round(hit.point.x + hit.normal.x * 0.01f);
                     newblockposz = Mathf.Round(hit.point.z + hit.normal.z * 0.01f);
 
                     // A hit at y -0.5 is the ground surface, so the block sits at -0.99, the same
                     // height ChangeName uses.
                     if (hit.point.y == -0.5f)
                     {
-                        newblockpos = -0.99f;
+                        newblockposy = -0.99f;
                     }
 
                     // Ignores clicks in the bottom fifth of the screen and hits 14 units or more
@@ -152,30 +152,30 @@ public class Build : MonoBehaviour
                             var a = "";
                             // Line format is x,y,z,type, which load splits on commas and parses as
                             // integers.
-                            a = newblockposy.ToString() + "," + Mathf.RoundToInt(newblockpos).ToString() + "," + newblockposz.ToString() + "," + blockselected.ToString();
+                            a = newblockposx.ToString() + "," + Mathf.RoundToInt(newblockposy).ToString() + "," + newblockposz.ToString() + "," + blockselected.ToString();
                             vectors.Push(a);
                             // Set before Instantiate, so ChangeName names the new block after its
                             // index.
                             PlayerPrefs.SetInt("TL", vectors.length - 1);
                             if (blockselected == 1)
                             {
-                                block = Instantiate(wood, new Vector3(newblockposy, newblockpos, newblockposz), Quaternion.identity);
+                                block = Instantiate(wood, new Vector3(newblockposx, newblockposy, newblockposz), Quaternion.identity);
                             }
                             else if (blockselected == 2)
                             {
-                                block = Instantiate(brick, new Vector3(newblockposy, newblockpos, newblockposz), Quaternion.identity);
+                                block = Instantiate(brick, new Vector3(newblockposx, newblockposy, newblockposz), Quaternion.identity);
                             }
                             else if (blockselected == 3)
                             {
-                                block = Instantiate(glass, new Vector3(newblockposy, newblockpos, newblockposz), Quaternion.identity);
+                                block = Instantiate(glass, new Vector3(newblockposx, newblockposy, newblockposz), Quaternion.identity);
                             }
                             else if (blockselected == 4)
                             {
-                                block = Instantiate(stone, new Vector3(newblockposy, newblockpos, newblockposz), Quaternion.identity);
+                                block = Instantiate(stone, new Vector3(newblockposx, newblockposy, newblockposz), Quaternion.identity);
                             }
                             else if (blockselected == 5)
                             {
-                                block = Instantiate(log, new Vector3(newblockposy, newblockpos, newblockposz), Quaternion.identity);
+                                block = Instantiate(log, new Vector3(newblockposx, newblockposy, newblockposz), Quaternion.identity);
                             }
                             
                         }
