@@ -40,13 +40,12 @@ public class Build : MonoBehaviour
 
         while (line != null)
         {
-            vectors.Push((object)line);
-            string[] splitlines = line.Split(","[0]);
+            vectors.Push(line);
+            string[] splitlines = line.Split(',');
             var vec = new Vector3(int.Parse(splitlines[0]), int.Parse(splitlines[1]), int.Parse(splitlines[2]));
             Debug.Log(splitlines[0]);
             Transform block = null;
-            int blockType;
-            blockType = int.Parse(splitlines[3]);
+            int blockType = int.Parse(splitlines[3]);
             // With Loading at 1, each ChangeName increments TL, so loaded blocks get names 0, 1, 2
             // in file order.
             PlayerPrefs.SetInt("Loading", 1);
@@ -85,8 +84,7 @@ public class Build : MonoBehaviour
             timer += Time.deltaTime;
         }
 
-        var temp2 = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 15));
-        Debug.DrawRay(transform.position, temp2, Color.red);
+        Debug.DrawRay(transform.position, Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 15)), Color.red);
         if (Input.GetMouseButtonDown(0))
         {
             RaycastHit hit = new RaycastHit();
@@ -149,10 +147,9 @@ public class Build : MonoBehaviour
                         else
                         {
                             timer = 0;
-                            var a = "";
                             // Line format is x,y,z,type, which load splits on commas and parses as
                             // integers.
-                            a = newblockposx.ToString() + "," + Mathf.RoundToInt(newblockposy).ToString() + "," + newblockposz.ToString() + "," + blockselected.ToString();
+                            var a = newblockposx.ToString() + "," + Mathf.RoundToInt(newblockposy).ToString() + "," + newblockposz.ToString() + "," + blockselected.ToString();
                             vectors.Push(a);
                             // Set before Instantiate, so ChangeName names the new block after its
                             // index.
