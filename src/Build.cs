@@ -149,8 +149,8 @@ public class Build : MonoBehaviour
                             timer = 0;
                             // Line format is x,y,z,type, which load splits on commas and parses as
                             // integers.
-                            var a = newblockposx.ToString() + "," + Mathf.RoundToInt(newblockposy).ToString() + "," + newblockposz.ToString() + "," + blockselected.ToString();
-                            vectors.Push(a);
+                            var line = newblockposx.ToString() + "," + Mathf.RoundToInt(newblockposy).ToString() + "," + newblockposz.ToString() + "," + blockselected.ToString();
+                            vectors.Push(line);
                             // Set before Instantiate, so ChangeName names the new block after its
                             // index.
                             PlayerPrefs.SetInt("TL", vectors.length - 1);
